@@ -1,0 +1,68 @@
+using UnityEngine.SceneManagement;
+using UnityEngine;
+
+public class GameManagerScript : MonoBehaviour {
+
+    private static GameManagerScript instance;
+
+    public PlayerController playerController;
+    
+    public static int character;
+    public static string name;
+
+    public static int dangerIndex;
+    public static string language = "en";
+
+    private bool gameIsRunning;
+
+    // Use this for initialization
+    void Start () {
+        // The first manager to start stays the instance. Later ones run setup on it, using its
+        // playerController.
+        if (!instance) {
+            instance = this;
+        }
+			
+		instance.setup ();
+    }
+
+	public void setup(){
+		if (instance.gameIsRunning) {
+			playerController.gameState();
+		} else {
+			playerController.introState();
+		}
+	}
+
+    public static void gameRunning(bool newVal){
+        if (!instance) {
+            instance = new GameManagerScript();
+        }
+        
+        instance.gameIsRunning = newVal;
+        
+        // Only a switch to running changes the controller; false leaves its state as it is.
+        if (instance.gameIsRunning && instance.playerController) {
+            instance.playerController.gameState();
+        }
+    }
+
+    public static bool isGameRunning() {
+        if (!instance) {
+            instance = new GameManagerScript();
+        }
+        return instance.gameIsRunning;
+    }
+
+    /// <summary>
+    /// This needs an instance whose playerController is assigned.
+    /// </summary>
+    public static void playerWon() {
+        instance.playerController.wonState();;
+    }
+
+    public static void playerLost() {
+        instance.playerController.lostState();
+    }
+	
+}
