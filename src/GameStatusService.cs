@@ -1,3 +1,6 @@
+public delegate void OnServerFinished();
+public delegate void OnServerReady();
+
 /// <summary>
 /// Tracks a ready-to-finished cycle locally; the flags change optimistically on each request and
 /// again when the server's events arrive.

@@ -1,6 +1,11 @@
 using Newtonsoft.Json;
 using UnityEngine;
 
+public delegate void OnUpdateAvailable(int entries);
+public delegate void OnListReceived(HighscoreEntry[] entries);
+public delegate void OnEntryAdded();
+public delegate void OnListCleared();
+
 public class HighscoreService : SocketService<HighscoreService>
 {
     private static class HighscoreSocketEvent
