@@ -83,7 +83,15 @@ public class Kiosk
             return;
         }
         EventSystem.current.currentSelectedGameObject = button.gameObject;
-        button.onClick.Invoke();
+        try
+        {
+            button.onClick.Invoke();
+        }
+        catch (Exception e)
+        {
+            // Unity's event system logs an exception in a listener and goes on.
+            UnityEngine.Debug.LogError(e);
+        }
     }
 
     void Type(string text)

@@ -14,6 +14,7 @@ public class Play
 
     public Play(string settings, string scene = "0")
     {
+        Host.Reset();
         Settings(settings);
         Kiosk = new Kiosk(Output);
         Kiosk.Start(scene);

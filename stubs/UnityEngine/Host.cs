@@ -73,7 +73,7 @@ namespace UnityEngine
         /// <summary>Empties the scene and the clock, kept objects too: a fresh start for a test.</summary>
         public static void Reset()
         {
-            foreach (var go in Objects()) go.destroyed = true;
+            foreach (var go in Objects().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             Scenes.Clear();
             pendingScene = null;
