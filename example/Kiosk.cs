@@ -25,11 +25,16 @@ public class Kiosk
         this.output = output;
     }
 
-    /// <summary>A scene of the build order by its index, or a demo scene by name.</summary>
-    public void Start(string scene)
+    /// <summary>
+    /// A scene of the build order by its index or name, or a demo scene by name; after game, the
+    /// alternative controller to try on a second body.
+    /// </summary>
+    public void Start(string scene, string controller = null)
     {
         Scenes.Register();
-        if (int.TryParse(scene, out var index)) Host.Load(index);
+        Scenes.TryController = controller;
+        int index = Array.IndexOf(Scenes.Names, scene);
+        if (index >= 0 || int.TryParse(scene, out index)) Host.Load(index);
         else Scenes.Demos[scene]();
     }
 
@@ -144,8 +149,9 @@ public class Kiosk
                 line += " animator " + animator.runtimeAnimatorController?.name + " {" + string.Join(", ", animator.values.Select(v => v.Key + "=" + v.Value)) + "}";
             var player = go.GetComponent<NetworkPlayerObjectData>();
             if (player) line += " " + player.playerName + " score " + player.score + (player.isLocalPlayer ? " (local)" : "");
-            if (go.GetComponent<ShootBall>() || go.GetComponent<PlayerShadow>() || go.tag == "Player")
-                line += " at " + go.transform.position + " scale " + go.transform.localScale;
+            var body = go.GetComponent<Rigidbody2D>();
+            if (body || go.GetComponent<PlayerShadow>()) line += " at " + go.transform.position + " scale " + go.transform.localScale;
+            if (body) line += " velocity " + body.velocity;
             output.WriteLine("  " + line);
         }
         foreach (var label in GUI.labels) output.WriteLine("  label \"" + label + "\"");

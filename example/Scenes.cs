@@ -18,6 +18,8 @@ public static class Scenes
     /// <summary>The controller that the game scene adds on a second body, as a designer trying it would.</summary>
     public static string TryController;
 
+    public static readonly string[] Names = { "start", "language", "character", "name", "danger", "game" };
+
     public static readonly Dictionary<string, Action> Demos = new Dictionary<string, Action>
     {
         { "highscore", Highscore },
@@ -209,14 +211,14 @@ public static class Scenes
         {
             var point = Obj(tag, null, tag);
             bool top = tag.Contains("Top"), start = tag.Contains("Start");
-            point.transform.position = new Vector3(start ? -14 : 10, top ? -4 : -9, 0);
+            point.transform.position = new Vector3(start ? 14 : -10, top ? -4 : -9, 0);
             point.transform.localScale = top ? new Vector3(1, 1, 1) : new Vector3(2, 2, 1);
         }
         foreach (var tag in new[] { "net", "goal", "goalmiss", "out" })
             Obj(tag.Substring(0, 1).ToUpper() + tag.Substring(1), null, tag).AddComponent<Collider2D>();
 
         var player = Obj("Player", null, "Player");
-        player.transform.position = new Vector3(8, -12, 0);
+        player.transform.position = new Vector3(-8, -12, 0);
         player.AddComponent<Rigidbody2D>();
         player.AddComponent<Collider2D>();
         Sound(player);
@@ -247,9 +249,9 @@ public static class Scenes
         balls.topThrower = Thrower("TopThrower");
         balls.bottomThrower = Thrower("BottomThrower");
         balls.spawnUp = Obj("SpawnUp").transform;
-        balls.spawnUp.position = new Vector3(-14, 4, 0);
+        balls.spawnUp.position = new Vector3(14, 4, 0);
         balls.spawnDown = Obj("SpawnDown").transform;
-        balls.spawnDown.position = new Vector3(-14, -2, 0);
+        balls.spawnDown.position = new Vector3(14, -2, 0);
         balls.angleUpMin = 160;
         balls.angleUpMax = 167;
         balls.angleDownMin = 140;

@@ -1,0 +1,195 @@
+using System.Linq;
+using SubjectNerd.Utilities;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RoundTests
+{
+    const string Offline = "[General]\nsingleplayer=1\nusehighscore=0\nusegamestatus=0\n[Game]\nwinlosescreen_duration=5\n";
+
+    static Play Round(string controller = null)
+    {
+        var play = new Play(Offline);
+        play.Kiosk.Start("game", controller);
+        return play;
+    }
+
+    static Sprite Shown(string digit) { return Play.Find(digit).GetComponent<Image>().sprite; }
+
+    static GameObject[] Balls() { return Host.All().Where(g => g.GetComponent<ShootBall>()).ToArray(); }
+
+    static Animator Body(string name = "PlayerBody") { return Play.Find(name).GetComponent<Animator>(); }
+
+    [Fact]
+    public void CountdownShowsFiveToZeroThenTheClockRuns()
+    {
+        var play = Round();
+        var shown = Enumerable.Range(0, 6).Select(_ =>
+        {
+            play.Run("wait 0.5");
+            var number = Enumerable.Range(0, 6).Single(i => Play.Find("Countdown_" + i).activeSelf);
+            play.Run("wait 0.5");
+            return number;
+        }).ToArray();
+        Assert.Equal(new[] { 5, 4, 3, 2, 1, 0 }, shown);
+        Assert.False(Play.Find("WaitingBanner").activeSelf);
+        Assert.Equal(new[] { "countdown" }, AudioSource.played);
+        play.Run("wait 2");
+        Assert.Equal("28", Play.Find("Time").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void KickedBallScoresAGoalAndTheRoundIsWon()
+    {
+        GameManagerScript.dangerIndex = 3;
+        var play = Round();
+        play.Run("wait 8.1");
+        var ball = Balls().Single();
+        Assert.True(Play.Find("TopThrowerHandsUp").activeSelf || Play.Find("BottomThrowerHandsUp").activeSelf);
+        var held = ball.transform.position;
+        play.Run("wait 1");
+        Assert.NotEqual(held, ball.transform.position);
+        Assert.NotNull(ball.GetComponent<BallShadow>().shadow);
+        play.Run("hit Player", "hit goal", "frames 1");
+        Assert.Equal("digit_1", Shown("SingleOnes").name);
+        Assert.Contains("goal", AudioSource.played);
+        Assert.True(ball.GetComponent<SpriteRenderer>().color.a < 1);
+        play.Run("wait 2");
+        Assert.False(ball);
+        play.Run("wait 25.5");
+        Assert.True(Play.Find("BannerWon").activeSelf);
+        Assert.Equal("trigger", Play.Find("Display").GetComponent<Animator>().values["success"]);
+        Assert.Equal("danger_3", Play.Find("Display").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(true, Body().values["hasWon"]);
+        play.Run("wait 4.3");
+        Assert.Equal(5, Host.ActiveScene);
+        // Back at scene 0, which sends single player on to the character screen.
+        play.Run("wait 0.2");
+        Assert.Equal(2, Host.ActiveScene);
+    }
+
+    [Fact]
+    public void RoundWithoutGoalsIsLostAndLateGoalsDoNotCount()
+    {
+        var play = Round();
+        play.Run("wait 36.6");
+        Assert.True(Play.Find("BannerLost").activeSelf);
+        Assert.Equal("trigger", Play.Find("Display").GetComponent<Animator>().values["fail"]);
+        Assert.Equal(true, Body().values["hasLost"]);
+        play.Run("hit Player", "hit goal");
+        Assert.Equal(0, ScoreManagerScript.getScore());
+    }
+
+    [Fact]
+    public void GoalCountsOnlyAfterAKickAndMissesFadeOut()
+    {
+        var play = Round();
+        play.Run("wait 9");
+        play.Run("hit goal", "wait 2.2", "hit goalmiss", "frames 1");
+        Assert.Equal(0, ScoreManagerScript.getScore());
+        Assert.Equal(new[] { "miss" }, AudioSource.played.Where(s => s != "countdown"));
+        Assert.All(Balls(), b => Assert.True(b.GetComponent<SpriteRenderer>().color.a < 1));
+        play.Run("wait 1", "hit out", "frames 1");
+        Assert.Empty(Balls());
+    }
+
+    [Theory]
+    [InlineData(5, 2.5)]
+    [InlineData(20, 1.5)]
+    public void BallsComeSoonerAsTheScoreGrowsDownToAFloor(int score, float interval)
+    {
+        var play = Round();
+        play.Run("wait 6.1");
+        ScoreManagerScript.score = score;
+        play.Run("wait 2");
+        Assert.Single(Balls());
+        play.Run("wait " + (interval - 0.2f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Assert.Single(Balls());
+        play.Run("wait 0.2");
+        Assert.Equal(2, Balls().Length);
+    }
+
+    [Fact]
+    public void PlayerJumpsSomersaultsLandsAndItsShadowFollows()
+    {
+        GameManagerScript.character = 2;
+        var play = Round();
+        play.Run("frames 1");
+        Assert.True(Play.Find("Head_2").activeSelf);
+        Assert.Equal(true, Body().values["isIntro"]);
+        play.Run("wait 6.1", "press Jump", "frames 1");
+        Assert.Equal(true, Body().values["isGameRunning"]);
+        Assert.Equal(true, Body().values["PlayerAir"]);
+        play.Run("release Jump", "frames 1");
+        Assert.Equal("trigger", Body().values["Shoot"]);
+        Assert.Equal(false, Body().values["PlayerAir"]);
+        Assert.Equal(new[] { "countdown", "jump", "somersault" }, AudioSource.played);
+        var shadow = Play.Find("PlayerShadow").transform;
+        Assert.Equal(0.2f, shadow.localScale.x, 3);
+        Play.Find("Player").transform.position = new Vector3(-8, 3, 0);
+        play.Run("frames 1");
+        Assert.Equal(0.6f, shadow.localScale.x, 3);
+    }
+
+    [Theory]
+    [InlineData(46, "digit_7", "digit_4")]
+    [InlineData(150, "digit_9", "digit_9")]
+    public void UpArrowAddsAPointShownOnTwoDigits(int before, string ones, string tens)
+    {
+        var play = Round();
+        play.Run("frames 1");
+        ScoreManagerScript.score = before;
+        play.Run("key UpArrow", "frames 1");
+        Assert.Equal(before + 1, ScoreManagerScript.getScore());
+        Assert.Equal(ones, Shown("SingleOnes").name);
+        Assert.Equal(tens, Shown("SingleTens").name);
+    }
+
+    [Theory]
+    [InlineData("PhysicsScript")]
+    [InlineData("PhysicsS")]
+    [InlineData("Physics_")]
+    public void AlternativeControllersJumpOnlyWhenGrounded(string controller)
+    {
+        var play = Round(controller);
+        play.Run("wait 6.1", "press Jump", "frames 1");
+        var trial = Play.Find("Trial" + controller);
+        var body = trial.GetComponent<Rigidbody2D>();
+        Assert.Equal(2500f, body.velocity.y);
+        play.Run("frames 2");
+        Assert.Equal(3000f, body.velocity.y);
+        trial.transform.position = new Vector3(-4, -10, 0);
+        play.Run("release Jump", "frames 1");
+        var before = body.velocity.y;
+        play.Run("press Jump", "frames 1");
+        Assert.Equal(before, body.velocity.y);
+        Assert.Equal(false, Body("TrialBody").values["isGrounded"]);
+    }
+
+    [Fact]
+    public void GroundCheckTellsPhysicsScriptWhenItTouchesGround()
+    {
+        var play = Round("PhysicsScript");
+        play.Run("frames 1");
+        var check = Play.Find("GroundCheck");
+        var controller = Play.Find("TrialPhysicsScript").GetComponent<PhysicsScript>();
+        check.SendMessage("OnTriggerEnter2D", Play.Find("Out").GetComponent<Collider2D>());
+        Assert.True(controller.grounded);
+        check.SendMessage("OnTriggerExit2D", Play.Find("Out").GetComponent<Collider2D>());
+        Assert.False(controller.grounded);
+    }
+
+    [Fact]
+    public void CameraFitsTheBackgroundAndDrawsThePixelQuad()
+    {
+        var play = Round();
+        var camera = Play.Find("Main Camera");
+        camera.GetComponent<Camera>().aspect = 4f / 3;
+        play.Run("frames 1");
+        Assert.Equal(12f, camera.GetComponent<Camera>().orthographicSize, 3);
+        Host.Call(camera.GetComponent<PixelCamDrawer>(), "OnPostRender");
+        Assert.Equal(new[] { (0f, 0.125f), (0f, 0.875f), (1f, 0.875f), (1f, 0.125f) },
+            GL.vertices.Select(v => (v.x, v.y)));
+    }
+}
