@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,11 +48,8 @@ public class MenuTests
         GameManagerScript.character = 1;
         var button = new GameObject("Char").AddComponent<Button>();
         button.onClick.AddListener(UnityEngine.Object.FindObjectOfType<PlayerSelectionScript>().buttonClicked);
-        var error = new StringWriter();
-        Console.SetError(error);
         play.Run("frames 1", "click Char", "wait 1");
-        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
-        Assert.Contains("IndexOutOfRange", error.ToString());
+        Assert.Contains("IndexOutOfRange", play.Log.ToString());
         Assert.Equal(1, GameManagerScript.character);
         Assert.Equal(2, Host.ActiveScene);
     }

@@ -10,11 +10,15 @@ using Xunit;
 public class Play
 {
     public readonly StringWriter Output = new StringWriter();
+    /// <summary>What the scripts log, errors too.</summary>
+    public readonly StringWriter Log = new StringWriter();
     public readonly Kiosk Kiosk;
 
     public Play(string settings, string scene = "0")
     {
         Host.Reset();
+        System.Console.SetOut(TextWriter.Synchronized(Log));
+        System.Console.SetError(TextWriter.Synchronized(Log));
         Settings(settings);
         Kiosk = new Kiosk(Output);
         Kiosk.Start(scene);
@@ -36,6 +40,18 @@ public class Play
         Output.GetStringBuilder().Clear();
         foreach (var c in commands) Kiosk.Run(c);
         return Output.ToString();
+    }
+
+    /// <summary>Runs frames, as time goes by, until what the servers answer has come.</summary>
+    public void Until(System.Func<bool> done, string what)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < 15)
+        {
+            Kiosk.Frames(1);
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(done(), what);
     }
 
     public static GameObject Find(string name)
