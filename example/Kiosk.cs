@@ -54,10 +54,22 @@ public class Kiosk
     {
         var parts = line.Trim().Split(' ', 2);
         var arg = parts.Length > 1 ? parts[1].Trim() : "";
-        switch (parts[0])
+        try
         {
-            case "": break;
-            case "quit": return false;
+            Command(parts[0], arg);
+        }
+        catch (Exception e)
+        {
+            output.WriteLine(parts[0] + " failed: " + e.Message);
+        }
+        return parts[0] != "quit";
+    }
+
+    void Command(string name, string arg)
+    {
+        switch (name)
+        {
+            case "": case "quit": break;
             case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
             case "frames": Frames(int.Parse(arg)); break;
             case "show": Show(); break;
@@ -69,9 +81,8 @@ public class Kiosk
             case "hit": Hit(arg); break;
             case "join": UnityEngine.Object.FindObjectOfType<NetworkManager>().Join(); break;
             case "opponent": Opponent().CallCmdChangeScore(int.Parse(arg)); break;
-            default: output.WriteLine("unknown command: " + parts[0]); break;
+            default: output.WriteLine("unknown command: " + name); break;
         }
-        return true;
     }
 
     static GameObject Active(string name)
