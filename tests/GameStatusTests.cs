@@ -65,9 +65,13 @@ public class GameStatusTests : IClassFixture<Server>
         play.Until(() => service.IsConnected(), "connected");
         var e = Assert.Throws<InvalidGameStatusRequestException>(() => service.Finished());
         Assert.Contains("not started", e.Message);
-        service.Ready();
+        bool answered = false;
+        service.Ready(() => answered = true);
         Assert.Contains("already started", Assert.Throws<InvalidGameStatusRequestException>(() => service.Ready()).Message);
-        service.Finished();
+        play.Until(() => answered, "the server starts the game");
+        answered = false;
+        service.Finished(() => answered = true);
+        play.Until(() => answered, "the server ends the game");
         Assert.Contains("not started", Assert.Throws<InvalidGameStatusRequestException>(() => service.Finished()).Message);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's player loop and scene loading, so that the game's scripts run without the engine.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -135,8 +134,7 @@ namespace UnityEngine
             if (method == null) return;
             try
             {
-                var result = method.Invoke(target, args);
-                if (result is IEnumerator routine) target.StartCoroutine(routine);
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
@@ -150,9 +148,8 @@ namespace UnityEngine
         {
             if (c.done) return;
             if (!c.owner || !c.owner.gameObject.activeInHierarchy) { c.done = true; return; }
-            var current = c.routine.Peek().Current;
-            if (c.frame == frameCount || current is WaitForSeconds w && w.due > time + 1e-6
-                || current is AsyncOperation op && !op.isDone || current is Coroutine other && !other.done) return;
+            var current = c.routine.Current;
+            if (c.frame == frameCount || current is WaitForSeconds w && w.due > time + 1e-6 || current is AsyncOperation op && !op.isDone) return;
             Run(c);
         }
 
@@ -161,12 +158,9 @@ namespace UnityEngine
             c.frame = frameCount;
             try
             {
-                while (c.routine.Count > 0)
+                if (c.routine.MoveNext())
                 {
-                    var top = c.routine.Peek();
-                    if (!top.MoveNext()) { c.routine.Pop(); continue; }
-                    if (top.Current is IEnumerator nested) { c.routine.Push(nested); continue; }
-                    if (top.Current is WaitForSeconds w) w.due = time + w.seconds;
+                    if (c.routine.Current is WaitForSeconds w) w.due = time + w.seconds;
                     return;
                 }
             }

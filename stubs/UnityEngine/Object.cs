@@ -209,7 +209,7 @@ namespace UnityEngine
     public class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> routine = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal int frame;
         internal bool done;
     }
@@ -220,8 +220,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var c = new Coroutine { owner = this };
-            c.routine.Push(routine);
+            var c = new Coroutine { owner = this, routine = routine };
             Host.Run(c);
             if (!c.done) Host.coroutines.Add(c);
             return c;
@@ -241,7 +240,6 @@ namespace UnityEngine
         public Vector3 position { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 eulerAngles { get; set; }
-        public int childCount { get { return children.Count; } }
 
         public Transform parent
         {
