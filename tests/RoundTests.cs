@@ -61,6 +61,7 @@ public class RoundTests
         Assert.True(Play.Find("BannerWon").activeSelf);
         Assert.Equal("trigger", Play.Find("Display").GetComponent<Animator>().values["success"]);
         Assert.Equal("danger_3", Play.Find("Display").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("DangersAnimationController_3", Play.Find("Display").GetComponent<Animator>().runtimeAnimatorController.name);
         Assert.Equal(true, Body().values["hasWon"]);
         play.Run("wait 4.3");
         Assert.Equal(5, Host.ActiveScene);
