@@ -67,6 +67,7 @@ public class Kiosk
 
     void Command(string name, string arg)
     {
+        if (name == "click" || name == "type" || name == "hit") Host.StartNew();
         switch (name)
         {
             case "": case "quit": break;
@@ -165,6 +166,8 @@ public class Kiosk
             if (body) line += " velocity " + body.velocity;
             output.WriteLine("  " + line);
         }
+        var camera = Camera.main;
+        if (camera) output.WriteLine("  camera size " + camera.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture) + " aspect " + camera.aspect.ToString("0.##", CultureInfo.InvariantCulture));
         foreach (var label in GUI.labels) output.WriteLine("  label \"" + label + "\"");
         if (AudioSource.played.Count > 0) output.WriteLine("  sounds: " + string.Join(", ", AudioSource.played));
         AudioSource.played.Clear();

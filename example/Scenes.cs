@@ -106,15 +106,22 @@ public static class Scenes
         english.onClick.AddListener(english.gameObject.AddComponent<EnglishMenuScript>().buttonClicked);
         var deutsch = Button("Deutsch", null);
         deutsch.onClick.AddListener(deutsch.gameObject.AddComponent<DeutscheMenuScript>().buttonClicked);
+        Titles("Choose your language", "Wähle deine Sprache");
+    }
+
+    // The screen's title in both languages; its LanguageController keeps the chosen one.
+    static void Titles(string english, string deutsch)
+    {
         Obj("LanguageController").AddComponent<LanguageController>();
-        var title = Label("Title_EN", "Choose your language");
+        var title = Label("Title_EN", english);
         title.tag = "langspecific";
         title.gameObject.AddComponent<UITextGradient>();
-        Label("Title_DE", "Wähle deine Sprache").tag = "langspecific";
+        Label("Title_DE", deutsch).tag = "langspecific";
     }
 
     static void Character()
     {
+        Titles("Choose your player", "Wähle deinen Spieler");
         var selection = Obj("PlayerSelection").AddComponent<PlayerSelectionScript>();
         for (int i = 0; i < 4; i++) Button("Char_" + i, selection.buttonClicked);
     }

@@ -16,6 +16,9 @@ public class MenuTests
         Assert.Equal(1, Host.ActiveScene);
         play.Run("wait 0.5");
         Assert.Equal(2, Host.ActiveScene);
+        play.Run("frames 1");
+        Assert.True(Play.Find("Title_DE").activeSelf);
+        Assert.False(Play.Find("Title_EN").activeSelf);
     }
 
     [Theory]
@@ -58,7 +61,7 @@ public class MenuTests
     public void NameIsCapitalisedAndNeedsThreeCharacters()
     {
         var play = new Play(Offline, "3");
-        play.Run("frames 1", "type an");
+        play.Run("type an");
         var field = Play.Find("NameField").GetComponent<InputField>();
         Assert.Equal("An", field.text);
         Assert.Contains("OK cannot be clicked", play.Run("click OK", "wait 1"));

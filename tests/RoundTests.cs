@@ -187,8 +187,7 @@ public class RoundTests
         var play = Round();
         var camera = Play.Find("Main Camera");
         camera.GetComponent<Camera>().aspect = 4f / 3;
-        play.Run("frames 1");
-        Assert.Equal(12f, camera.GetComponent<Camera>().orthographicSize, 3);
+        Assert.Contains("camera size 12 aspect 1.33", play.Run("frames 1", "show"));
         Host.Call(camera.GetComponent<PixelCamDrawer>(), "OnPostRender");
         Assert.Equal(new[] { (0f, 0.125f), (0f, 0.875f), (1f, 0.875f), (1f, 0.125f) },
             GL.vertices.Select(v => (v.x, v.y)));

@@ -89,7 +89,7 @@ namespace UnityEngine
             frameCount++;
             time += seconds;
             Time.deltaTime = Time.fixedDeltaTime = seconds;
-            foreach (var mb in Behaviours().Where(b => !b.started)) { mb.started = true; Call(mb, "Start"); }
+            StartNew();
             foreach (var mb in Behaviours().Where(b => b.started)) Call(mb, "FixedUpdate");
             foreach (var mb in Behaviours().Where(b => b.started)) Call(mb, "Update");
             foreach (var inv in invokes.Where(i => i.due <= time + 1e-6).ToList())
@@ -104,6 +104,15 @@ namespace UnityEngine
             DestroyDue();
             LoadPending();
             Input.Clear();
+        }
+
+        /// <summary>
+        /// Runs Start on the behaviours that have not started: the host calls it before it passes in
+        /// a click, typing or a collision, which Unity delivers inside a frame, after those Starts.
+        /// </summary>
+        public static void StartNew()
+        {
+            foreach (var mb in Behaviours().Where(b => !b.started)) { mb.started = true; Call(mb, "Start"); }
         }
 
         /// <summary>Calls OnApplicationQuit on every behaviour, as Unity does when the player quits.</summary>
