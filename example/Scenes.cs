@@ -67,6 +67,13 @@ public static class Scenes
         return button;
     }
 
+    static BoxCollider2D Box(GameObject go, float width, float height)
+    {
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(width, height);
+        return box;
+    }
+
     static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
     static Sprite Sprite(string name) { return new Sprite { name = name }; }
@@ -224,10 +231,14 @@ public static class Scenes
         foreach (var tag in new[] { "net", "goal", "goalmiss", "out" })
             Obj(tag.Substring(0, 1).ToUpper() + tag.Substring(1), null, tag).AddComponent<Collider2D>();
 
+        // The ground under the players' feet, whose top is at y = -13.
+        var ground = Obj("Ground");
+        ground.transform.position = new Vector3(0, -14, 0);
+        Box(ground, 40, 2);
         var player = Obj("Player", null, "Player");
         player.transform.position = new Vector3(-8, -12, 0);
         player.AddComponent<Rigidbody2D>();
-        player.AddComponent<Collider2D>();
+        Box(player, 2, 2);
         Sound(player);
         Obj("Foot", player.transform, "foot").AddComponent<Collider2D>();
         var body = Obj("PlayerBody", player.transform);
@@ -242,6 +253,7 @@ public static class Scenes
         controller.playerObject = body;
         controller.sndJump = Clip("jump");
         controller.sndSomersault = Clip("somersault");
+        controller.speed = 10;
         gameManager.playerController = controller;
         var playerShadow = Obj("PlayerShadow");
         playerShadow.AddComponent<SpriteRenderer>();
@@ -293,7 +305,7 @@ public static class Scenes
         shadow.AddComponent<FadeObjectInOut>();
         var ball = Host.Prefab("Ball");
         ball.AddComponent<SpriteRenderer>().sprite = Sprite("ball");
-        ball.AddComponent<Rigidbody2D>();
+        ball.AddComponent<Rigidbody2D>().gravityScale = 0;
         ball.AddComponent<Collider2D>();
         Sound(ball);
         ball.AddComponent<FadeObjectInOut>();
@@ -308,7 +320,10 @@ public static class Scenes
     {
         var trial = Obj("Trial" + controllerName);
         trial.transform.position = new Vector3(-4, -12, 0);
-        trial.AddComponent<Rigidbody2D>();
+        var trialBody = trial.AddComponent<Rigidbody2D>();
+        trialBody.mass = 10;
+        trialBody.gravityScale = 2;
+        Box(trial, 2, 2);
         var body = Obj("TrialBody", trial.transform);
         body.AddComponent<Animator>();
         var controller = trial.AddComponent(Type.GetType(controllerName + ", Game"));
@@ -316,7 +331,8 @@ public static class Scenes
         if (controller is PhysicsScript)
         {
             var ground = Obj("GroundCheck", trial.transform);
-            ground.AddComponent<Collider2D>();
+            ground.transform.position = new Vector3(-4, -13, 0);
+            Box(ground, 1, 0.2f).isTrigger = true;
             ground.AddComponent<GroundCheck>();
         }
     }

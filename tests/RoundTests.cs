@@ -122,15 +122,20 @@ public class RoundTests
         play.Run("wait 6.1", "press Jump", "frames 1");
         Assert.Equal(true, Body().values["isGameRunning"]);
         Assert.Equal(true, Body().values["PlayerAir"]);
-        play.Run("release Jump", "frames 1");
-        Assert.Equal("trigger", Body().values["Shoot"]);
-        Assert.Equal(false, Body().values["PlayerAir"]);
-        Assert.Equal(new[] { "countdown", "jump", "somersault" }, AudioSource.played);
+        var player = Play.Find("Player").transform;
         var shadow = Play.Find("PlayerShadow").transform;
         Assert.Equal(0.2f, shadow.localScale.x, 3);
-        Play.Find("Player").transform.position = new Vector3(-8, 3, 0);
-        play.Run("frames 1");
-        Assert.Equal(0.6f, shadow.localScale.x, 3);
+        play.Run("wait 1");
+        Assert.True(player.position.y > -10);
+        Assert.True(shadow.localScale.x > 0.3f);
+        play.Run("release Jump", "frames 1");
+        Assert.Equal("trigger", Body().values["Shoot"]);
+        Assert.Equal(true, Body().values["PlayerAir"]);
+        play.Run("wait 2");
+        Assert.Equal(false, Body().values["PlayerAir"]);
+        Assert.Equal(-12f, player.position.y);
+        Assert.Equal(0.2f, shadow.localScale.x, 3);
+        Assert.Equal(new[] { "countdown", "jump", "somersault" }, AudioSource.played);
     }
 
     [Theory]
@@ -156,29 +161,28 @@ public class RoundTests
         var play = Round(controller);
         play.Run("wait 6.1", "press Jump", "frames 1");
         var trial = Play.Find("Trial" + controller);
-        var body = trial.GetComponent<Rigidbody2D>();
-        Assert.Equal(2500f, body.velocity.y);
-        play.Run("frames 2");
-        Assert.Equal(3000f, body.velocity.y);
-        trial.transform.position = new Vector3(-4, -10, 0);
-        play.Run("release Jump", "frames 1");
-        var before = body.velocity.y;
-        play.Run("press Jump", "frames 1");
-        Assert.Equal(before, body.velocity.y);
+        // The press adds ten times the hold force, 2500, to a body of mass 10 for one step.
+        Assert.Equal(2500f / 10 * Kiosk.FrameLength, trial.GetComponent<Rigidbody2D>().velocity.y, 3);
+        play.Run("wait 0.5", "press Jump", "frames 1");
+        Assert.True(trial.transform.position.y > -10.5f);
+        Assert.Contains("cant jump again, still in the air!", play.Log.ToString());
         Assert.Equal(false, Body("TrialBody").values["isGrounded"]);
+        play.Run("release Jump", "wait 2");
+        Assert.Equal(-12f, trial.transform.position.y);
+        Assert.Equal(true, Body("TrialBody").values["isGrounded"]);
     }
 
     [Fact]
     public void GroundCheckTellsPhysicsScriptWhenItTouchesGround()
     {
         var play = Round("PhysicsScript");
-        play.Run("frames 1");
-        var check = Play.Find("GroundCheck");
         var controller = Play.Find("TrialPhysicsScript").GetComponent<PhysicsScript>();
-        check.SendMessage("OnTriggerEnter2D", Play.Find("Out").GetComponent<Collider2D>());
+        play.Run("wait 6.1");
         Assert.True(controller.grounded);
-        check.SendMessage("OnTriggerExit2D", Play.Find("Out").GetComponent<Collider2D>());
+        play.Run("press Jump", "wait 0.5");
         Assert.False(controller.grounded);
+        play.Run("release Jump", "wait 2");
+        Assert.True(controller.grounded);
     }
 
     [Fact]

@@ -166,10 +166,29 @@ namespace UnityEngine
         public Vector2 velocity;
         public bool simulated = true;
         public float gravityScale = 1f;
-        public void AddForce(Vector2 force) { velocity = velocity + force; }
+        public float mass = 1f;
+        // Unity's default force mode: the force acts for one physics step.
+        public void AddForce(Vector2 force) { velocity = velocity + force * (Time.fixedDeltaTime / mass); }
     }
 
     public class Collider2D : Behaviour { }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = new Vector2(1, 1);
+        public Vector2 offset;
+        public bool isTrigger;
+
+        internal float Left { get { return transform.position.x + offset.x - size.x / 2; } }
+        internal float Right { get { return Left + size.x; } }
+        internal float Bottom { get { return transform.position.y + offset.y - size.y / 2; } }
+        internal float Top { get { return Bottom + size.y; } }
+
+        internal bool Overlaps(BoxCollider2D other)
+        {
+            return Left < other.Right && other.Left < Right && Bottom < other.Top && other.Bottom < Top;
+        }
+    }
 
     public class Collision2D
     {
@@ -180,6 +199,40 @@ namespace UnityEngine
     public static class Physics2D
     {
         static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
+        static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+
+        /// <summary>
+        /// One plain step: bodies fall and move, a box falling onto a solid box (one without a body)
+        /// stops on its top, and trigger boxes hear when they start, go on and stop overlapping a solid box.
+        /// </summary>
+        internal static void Simulate(float step)
+        {
+            var boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToList();
+            var solids = boxes.Where(b => !b.isTrigger && !b.GetComponent<Rigidbody2D>()).ToList();
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.simulated))
+            {
+                body.velocity = body.velocity + gravity * (body.gravityScale * step);
+                Vector3 move = body.velocity * step;
+                var box = body.GetComponent<BoxCollider2D>();
+                if (box && move.y < 0)
+                    foreach (var solid in solids.Where(s => box.Left < s.Right && s.Left < box.Right && box.Bottom >= s.Top - 1e-4f))
+                        if (box.Bottom + move.y < solid.Top)
+                        {
+                            move.y = solid.Top - box.Bottom;
+                            body.velocity = new Vector2(body.velocity.x, 0);
+                        }
+                // Children move with their body.
+                foreach (var go in Host.Tree(body.gameObject)) go.transform.position = go.transform.position + move;
+            }
+            var now = new HashSet<(BoxCollider2D, BoxCollider2D)>(
+                boxes.Where(b => b.isTrigger).SelectMany(t => solids.Where(t.Overlaps).Select(s => (t, s))));
+            foreach (var (trigger, solid) in now)
+                trigger.gameObject.SendMessage(touching.Contains((trigger, solid)) ? "OnTriggerStay2D" : "OnTriggerEnter2D", solid);
+            foreach (var (trigger, solid) in touching.Where(p => !now.Contains(p) && p.Item1))
+                trigger.gameObject.SendMessage("OnTriggerExit2D", solid);
+            touching = now;
+        }
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {

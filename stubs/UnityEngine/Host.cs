@@ -91,6 +91,7 @@ namespace UnityEngine
             Time.deltaTime = Time.fixedDeltaTime = seconds;
             StartNew();
             foreach (var mb in Behaviours().Where(b => b.started)) Call(mb, "FixedUpdate");
+            Physics2D.Simulate(seconds);
             foreach (var mb in Behaviours().Where(b => b.started)) Call(mb, "Update");
             foreach (var inv in invokes.Where(i => i.due <= time + 1e-6).ToList())
             {
