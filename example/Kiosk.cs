@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
@@ -80,8 +79,6 @@ public class Kiosk
             case "release": Input.Release(arg); break;
             case "key": Input.Key(Enum.Parse<KeyCode>(arg)); break;
             case "hit": Hit(arg); break;
-            case "join": UnityEngine.Object.FindObjectOfType<NetworkManager>().Join(); break;
-            case "opponent": Opponent().CallCmdChangeScore(int.Parse(arg)); break;
             default: output.WriteLine("unknown command: " + name); break;
         }
     }
@@ -132,11 +129,6 @@ public class Kiosk
             return;
         }
         ball.SendMessage("OnCollisionEnter2D", new Collision2D(target));
-    }
-
-    static NetworkPlayerObjectData Opponent()
-    {
-        return UnityEngine.Object.FindObjectsOfType<NetworkPlayerObjectData>().First(p => !p.isLocalPlayer);
     }
 
     /// <summary>The screen as text: each active object with what it shows, the GUI labels, and the sounds since the last show.</summary>

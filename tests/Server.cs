@@ -12,10 +12,7 @@ public class Server : IDisposable
 
     public Server()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        Port = FreePort();
         var dir = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "stubs", "server", "server.js"))) dir = Path.GetDirectoryName(dir);
         process = Process.Start(new ProcessStartInfo("node", "stubs/server/server.js " + Port)
@@ -25,6 +22,15 @@ public class Server : IDisposable
             RedirectStandardOutput = true,
         });
         process.StandardOutput.ReadLine();
+    }
+
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
