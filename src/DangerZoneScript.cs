@@ -108,7 +108,7 @@ public class DangerZoneScript : MonoBehaviour {
 	{
 		if (activateNext < activeList.Length) {
 			activeList [activateNext].SetActive (true);
-			Cycle();
+			StartCoroutine (Cycle ());
 			activateNext++;
 		}	
 	}
@@ -119,7 +119,7 @@ public class DangerZoneScript : MonoBehaviour {
 			if (!shape) {
 				continue;
 			}
-			Cycle();
+			StartCoroutine (Cycle ());
 			shape.SetActive (true);
 		}
 

@@ -33,7 +33,7 @@ public class GameControl : MonoBehaviour
 	}
 	public void Save()
 	{
-		FileStream file = File.Open(Application.persistentDataPath + "/playerinfo.dat", FileMode.Open);
+		FileStream file = File.Open(Application.persistentDataPath + "/playerinfo.dat", FileMode.OpenOrCreate);
 		PlayerData data = new PlayerData();
 		file.Close();
 	}

@@ -13,7 +13,7 @@ public class GameManagerScript : MonoBehaviour {
     public static int dangerIndex;
     public static string language = "en";
 
-    private bool gameIsRunning;
+    private static bool gameIsRunning;
 
     // Use this for initialization
     void Start () {
@@ -27,7 +27,7 @@ public class GameManagerScript : MonoBehaviour {
     }
 
 	public void setup(){
-		if (instance.gameIsRunning) {
+		if (gameIsRunning) {
 			playerController.gameState();
 		} else {
 			playerController.introState();
@@ -39,10 +39,10 @@ public class GameManagerScript : MonoBehaviour {
             instance = new GameManagerScript();
         }
         
-        instance.gameIsRunning = newVal;
+        gameIsRunning = newVal;
         
         // Only a switch to running changes the controller; false leaves its state as it is.
-        if (instance.gameIsRunning && instance.playerController) {
+        if (gameIsRunning && instance.playerController) {
             instance.playerController.gameState();
         }
     }
@@ -51,7 +51,7 @@ public class GameManagerScript : MonoBehaviour {
         if (!instance) {
             instance = new GameManagerScript();
         }
-        return instance.gameIsRunning;
+        return gameIsRunning;
     }
 
     /// <summary>

@@ -79,9 +79,9 @@ public class GameStatusExample : MonoBehaviour
     {
         if (GameIsReadyButton)
         {
-            // Ready and Finish are mutually exclusive: exactly one button is enabled, based on the
-            // service's started flag.
-            GameIsReadyButton.interactable = !gameStatusService.IsStarted();
+            // Ready and Finish are mutually exclusive, based on the service's started flag; Ready
+            // also waits for the connection.
+            GameIsReadyButton.interactable = gameStatusService.IsConnected() && !gameStatusService.IsStarted();
         }
 
         if (GameHasFinishedButton)
@@ -102,8 +102,7 @@ public class GameStatusExample : MonoBehaviour
 
         try
         {
-            // Status is set before the call, so if Ready throws, the text still claims to be
-            // waiting for the server.
+            // Status is set before the call; if Ready throws, the catch shows why instead.
             status = "Game is ready. Waiting for server..";
             statusChanged = true;
             // The callback runs when the server sends "start"; it only sets fields and leaves the
@@ -117,10 +116,12 @@ public class GameStatusExample : MonoBehaviour
         }
         catch (SocketNotConnectedException e)
         {
+            status = e.Message;
             Debug.Log(e.Message);
         }
         catch (InvalidGameStatusRequestException e)
         {
+            status = e.Message;
             Debug.Log(e.Message);
         }
     }

@@ -23,12 +23,13 @@ public class GameStatusService : SocketService<GameStatusService>
 
     private bool finished;
     private bool started;
+    private Quobject.SocketIoClientDotNet.Client.Socket listeningSocket;
 
     protected override void Awake ()
     {
         base.Awake ();
-        // Handlers are registered on every connect, so each reconnect adds another pair of
-        // Socket.On listeners.
+        // The Socket.On handlers are registered on the first connect of each socket, not again on
+        // a reconnect.
         ConnectedToSocket += OnConnectedToSocket;
     }
 
@@ -44,6 +45,11 @@ public class GameStatusService : SocketService<GameStatusService>
 
     private void OnConnectedToSocket ()
     {
+        if (listeningSocket == Socket)
+        {
+            return;
+        }
+        listeningSocket = Socket;
         Socket.On (GameStatusEvent.End, OnServerFinished);
         Socket.On (GameStatusEvent.Start, OnServerReady);
     }

@@ -30,7 +30,7 @@ public class GenericSingletonMonoBehaviour<T> : MonoBehaviour where T : Componen
 
     protected virtual void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this as T;
             DontDestroyOnLoad(gameObject);

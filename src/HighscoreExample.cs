@@ -44,21 +44,23 @@ public class HighscoreExample : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        // This read of the list does not take the lock that the Get callback takes while writing
-        // it.
         if (HighscoreList == null || highscore == null || highscoreUpdated)
         {
             return;
         }
 
         string result = "Highscore";
-        foreach (var entry in highscore)
+        // Reads the list under the lock that the Get callback takes while writing it.
+        lock (highscore)
         {
-            result += "\n" + entry.position + ". " + entry.name + ": " + entry.score;
+            highscoreUpdated = true;
+            foreach (var entry in highscore)
+            {
+                result += "\n" + entry.position + ". " + entry.name + ": " + entry.score;
+            }
         }
 
         HighscoreList.text = result;
-        highscoreUpdated = true;
     }
 
     private void OnConnected()

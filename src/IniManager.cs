@@ -70,9 +70,8 @@ public class IniManager : MonoBehaviour
 		{
 				if(!initialized)
 						loadIni ();
-				// Uses the current culture, so "2.5" may fail to parse under a comma-decimal
-				// locale; invalid text throws.
-				return float.Parse(ini.ReadValue("HighScoreScene", "duration", defaultValue));
+				// Invalid text throws.
+				return float.Parse(ini.ReadValue("HighScoreScene", "duration", defaultValue), System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static double introHighscoreDuration(float defaultValue = 5f)

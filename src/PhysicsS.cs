@@ -35,8 +35,8 @@ public class PhysicsS : MonoBehaviour
         anim.SetBool("PlayerJump", playerjump);
 
         // A jump counts as grounded while the body stays within 1.5 units above the height where
-        // the last jump started.
-        if (gameObject.transform.position.y <= jumpStartY + 1.5f)
+        // the last jump started and is not rising.
+        if (gameObject.transform.position.y <= jumpStartY + 1.5f && rb2d.velocity.y <= 0)
         {
             isGrounded = true;
         }

@@ -34,9 +34,9 @@ public class PhysicsScript : MonoBehaviour
         anim.SetBool("PlayerAir", playerAir);
         anim.SetBool("PlayerJump", playerjump);
 
-        // Grounded means no more than 1.5 units above the start height of the last jump;
+        // Grounded means not rising and no more than 1.5 units above the start height of the last jump;
         // jumpStartY is only set on a jump, so it begins at zero.
-        if (gameObject.transform.position.y <= jumpStartY + 1.5f)
+        if (gameObject.transform.position.y <= jumpStartY + 1.5f && rb2d.velocity.y <= 0)
         {
             isGrounded = true;
         }

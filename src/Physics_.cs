@@ -31,9 +31,9 @@ public class Physics_ : MonoBehaviour {
         anim.SetBool("PlayerAir", playerAir);
         anim.SetBool("PlayerJump", playerjump);
 
-        // Counts as grounded while within 1.5 units above the last jump start, not on contact;
-        // from y = -3 a new jump is allowed until y passes -1.5.
-        if(gameObject.transform.position.y <= jumpStartY+1.5f ){
+        // Counts as grounded while within 1.5 units above the last jump start and not rising, not on
+        // contact; from y = -3 a new jump is allowed once it falls back below -1.5.
+        if(gameObject.transform.position.y <= jumpStartY+1.5f && rb2d.velocity.y <= 0){
             isGrounded = true;
         } else {
             isGrounded = false;

@@ -97,6 +97,7 @@ public class ShootBall : MonoBehaviour
 
     void AutoReturnBall()
     {
+        didAutoReturnBall = true;
         GetComponent<AudioSource>().PlayOneShot(sndBallhit);
         hitByPlayer = true;
         GetComponent<BallShadow>().lockToEnd = true;

@@ -70,6 +70,7 @@ public class SocketService<T>: GenericSingletonMonoBehaviour<T> where T : Compon
 		Socket.Off ();
 		Socket.Disconnect ();
 		Socket = null;
+		connected = false;
 	}
 
 	public bool IsConnected()

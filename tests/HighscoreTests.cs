@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -51,6 +52,25 @@ public class HighscoreTests : IClassFixture<Server>
         Assert.True(list[0].score >= list[1].score);
         play.Run("click Clear");
         play.Until(() => text.text == "Highscore", "cleared again");
+    }
+
+    // A script beside the service that asks for it in its own Awake, before the service's Awake.
+    class AsksForTheService : MonoBehaviour
+    {
+        void Awake() { HighscoreService.Instance.socketUrl = "http://127.0.0.1:9/"; }
+    }
+
+    [Fact]
+    public void ServiceAskedForBeforeItsAwakeStays()
+    {
+        var play = new Play("", "gamestatus");
+        var prefab = Host.Prefab("Service");
+        prefab.AddComponent<HighscoreService>();
+        Host.Prefab("Asker").AddComponent<AsksForTheService>().transform.parent = prefab.transform;
+        var service = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        play.Run("frames 1");
+        Assert.True(service);
+        Assert.Same(service.GetComponent<HighscoreService>(), HighscoreService.Instance);
     }
 
     [Fact]

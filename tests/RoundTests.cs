@@ -138,6 +138,17 @@ public class RoundTests
         Assert.Equal(new[] { "countdown", "jump", "somersault" }, AudioSource.played);
     }
 
+    [Fact]
+    public void RunningSetBeforeTheManagerStartsIsKept()
+    {
+        var play = Round();
+        GameManagerScript.gameRunning(true);
+        Assert.True(GameManagerScript.isGameRunning());
+        play.Run("frames 1");
+        Assert.Equal(true, Body().values["isGameRunning"]);
+        Assert.Equal(false, Body().values["isIntro"]);
+    }
+
     [Theory]
     [InlineData(46, "digit_7", "digit_4")]
     [InlineData(150, "digit_9", "digit_9")]
@@ -163,9 +174,13 @@ public class RoundTests
         var trial = Play.Find("Trial" + controller);
         // The press adds ten times the hold force, 2500, to a body of mass 10 for one step.
         Assert.Equal(2500f / 10 * Kiosk.FrameLength, trial.GetComponent<Rigidbody2D>().velocity.y, 3);
+        // A second press while still rising near the start height, then one higher up: no new impulse.
+        play.Run("frames 3", "press Jump", "frames 1");
+        Assert.True(trial.transform.position.y < -10.5f);
+        Assert.True(trial.GetComponent<Rigidbody2D>().velocity.y < 1.5f * 2500f / 10 * Kiosk.FrameLength);
         play.Run("wait 0.5", "press Jump", "frames 1");
         Assert.True(trial.transform.position.y > -10.5f);
-        Assert.Contains("cant jump again, still in the air!", play.Log.ToString());
+        Assert.Equal(3, play.Log.ToString().Split("cant jump again, still in the air!").Length);
         Assert.Equal(false, Body("TrialBody").values["isGrounded"]);
         play.Run("release Jump", "wait 2");
         Assert.Equal(-12f, trial.transform.position.y);

@@ -31,5 +31,9 @@ public class ScreenTests
         play.Run("frames 2");
         Assert.Null(Play.Find("Copy"));
         Assert.Equal(new[] { "Health3", "Experience0" }, GUI.labels);
+        var saved = Application.persistentDataPath + "/playerinfo.dat";
+        System.IO.File.Delete(saved);
+        GameControl.control.Save();
+        Assert.True(System.IO.File.Exists(saved));
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
         public static string dataPath { get; set; } = AppContext.BaseDirectory.TrimEnd('/');
-        public static string persistentDataPath { get { return Path.Combine(Path.GetDirectoryName(dataPath), "persistent"); } }
+        public static string persistentDataPath { get { return Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(dataPath), "persistent")).FullName; } }
     }
 
     public class WWW
