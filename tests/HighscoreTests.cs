@@ -54,7 +54,7 @@ public class HighscoreTests : IClassFixture<Server>
         play.Until(() => text.text == "Highscore", "cleared again");
     }
 
-    // A script beside the service that asks for it in its own Awake, before the service's Awake.
+    // A script on a child of the service's object that asks for it in its own Awake, before the service's Awake.
     class AsksForTheService : MonoBehaviour
     {
         void Awake() { HighscoreService.Instance.socketUrl = "http://127.0.0.1:9/"; }
