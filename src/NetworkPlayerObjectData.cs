@@ -164,8 +164,8 @@ public class NetworkPlayerObjectData : NetworkBehaviour {
             return;
         }
         // Delta updates start with the dirty mask; the score follows only when bit 1 is set.
-        int num = (int) reader.ReadPackedUInt32 ();
-        if ((num & 1) != 0) {
+        int dirtyBits = (int) reader.ReadPackedUInt32 ();
+        if ((dirtyBits & 1) != 0) {
             score = (int) reader.ReadPackedUInt32 ();
         }
     }

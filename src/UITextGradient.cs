@@ -24,10 +24,10 @@ public class UITextGradient : BaseMeshEffect
 				// Each glyph is four vertices, so i % 4 picks its corner on a unit quad. The
 				// gradient therefore spans each character, not the whole text.
 				Vector2 position = UIGradientUtils.VerticePositions[i % 4];
-				Vector2 vector2 = localPositionMatrix * position;
+				Vector2 gradientPosition = localPositionMatrix * position;
 				// y = 1 gives m_color1 and y = 0 gives m_color2. The result tints the existing
 				// vertex colour by multiplying it.
-				uiv.color *= Color.Lerp(m_color2, m_color1, vector2.y);
+				uiv.color *= Color.Lerp(m_color2, m_color1, gradientPosition.y);
 				vh.SetUIVertex(uiv, i);
 			}
 		}
