@@ -58,7 +58,7 @@ public class GameManagerScript : MonoBehaviour {
     /// This needs an instance whose playerController is assigned.
     /// </summary>
     public static void playerWon() {
-        instance.playerController.wonState();;
+        instance.playerController.wonState();
     }
 
     public static void playerLost() {

@@ -78,7 +78,7 @@ public class IniManager : MonoBehaviour
 		{
 				if(!initialized)
 						loadIni ();
-				return ini.ReadValue("Intro", "intro_highscore_duration", (double)defaultValue);
+				return ini.ReadValue("Intro", "intro_highscore_duration", defaultValue);
 		}
 
 		public static bool isServer()

@@ -74,7 +74,7 @@ public class Physics_ : MonoBehaviour {
             if (gameObject.transform.position.y < 0) {
                 // While held, adds 250 per physics step but only below y = 0, so a longer hold
                 // means a higher jump up to that height.
-                rb2d.AddForce (Vector2.up * speed * 1 * jumpPower);
+                rb2d.AddForce (Vector2.up * speed * jumpPower);
             }
         }
     }
