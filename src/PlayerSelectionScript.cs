@@ -6,11 +6,6 @@ using UnityEngine.EventSystems;
 
 public class PlayerSelectionScript : MonoBehaviour
 {
-
-    public PlayerSelectionScript()
-    {
-    }
-
     /// <summary>
     /// Button names must contain an underscore followed by an integer, such as "Char_2"; otherwise
     /// Split or Parse throws.

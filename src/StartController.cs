@@ -4,10 +4,6 @@ using UnityEngine.SceneManagement;
 // Switches to the correct scene for the current use case
 public class StartController : MonoBehaviour
 {
-	public StartController()
-	{
-	}
-
 	/// <summary>
 	/// Jumps two scenes ahead in single player and one ahead in a match, so build order must match.
 	/// </summary>
